@@ -65,12 +65,12 @@ namespace com.alvezo.SDK
 
         public bool playAD(Activity activity)
         {
-            return ShowVideo("full screen");
+            return ShowVideo("in full screen");
         }
 
         public bool playUnFullScreenAD(Activity activity, float top, float left, float scale)
         {
-            return ShowVideo("a window at top " + top + ", left " + left + ", scale " + scale);
+            return ShowVideo("in a window at top " + top + ", left " + left + ", scale " + scale);
         }
 
         public void playSplashAD(Activity activity, AndroidJavaProxy listener)
@@ -81,7 +81,7 @@ namespace com.alvezo.SDK
                 listener.Invoke("alvezoSplashADShowFail", new object[] { error });
                 return;
             }
-            Show(listener, "splash");
+            Show(listener, "as a splash");
             listener.Invoke("alvezoSplashADDidShow", new object[] { ADMap() });
         }
 
@@ -146,7 +146,7 @@ namespace com.alvezo.SDK
             showingADID = (++lastADID).ToString();
             splashListener = splash;
             isClick = false;
-            Log("ad " + showingADID + " shows in " + where);
+            Log("ad " + showingADID + " shows " + where);
         }
 
         private void Close(bool playFinished, bool isSkip)
