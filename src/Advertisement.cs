@@ -68,14 +68,17 @@ namespace Alvezo.Advertisements
             if (IsInitial)
                 return;
 
-            // A new hidden executor object is created on every call that gets past the IsInitial
-            // check, including calls that then fail.
-            GameObject @object = new GameObject("AlvezoSDKCallbackExecutorObject");
-            @object.hideFlags = HideFlags.HideAndDontSave | HideFlags.HideInInspector;
+            // The hidden executor object is created on the first call that gets past the IsInitial
+            // check and kept for the calls after it, including after a failed one.
+            if (callbackExecutor == null)
+            {
+                GameObject @object = new GameObject("AlvezoSDKCallbackExecutorObject");
+                @object.hideFlags = HideFlags.HideAndDontSave | HideFlags.HideInInspector;
 
-            callbackExecutor = @object.AddComponent<MonoExecutor>();
-            callbackExecutor.SetOnPauseAction(OnPause);
-            callbackExecutor.SetOnResumeAction(OnResume);
+                callbackExecutor = @object.AddComponent<MonoExecutor>();
+                callbackExecutor.SetOnPauseAction(OnPause);
+                callbackExecutor.SetOnResumeAction(OnResume);
+            }
             string _appID, _appKey;
 
             // Credentials come from a ConfigData asset named "CentrixSetting" under a Resources
@@ -87,8 +90,8 @@ namespace Alvezo.Advertisements
                 return;
             }
 
-            // On iOS no platform object is created here, so the later platform calls need one
-            // already assigned.
+            // On iOS and in the editor no platform object is created here, so Init stops below
+            // without one.
             RuntimePlatform platform = Application.platform;
             if (platform == RuntimePlatform.IPhonePlayer)
             {
@@ -130,6 +133,11 @@ namespace Alvezo.Advertisements
                 // Editor
                 _appID = string.Empty;
                 _appKey = string.Empty;
+            }
+            if (Advertisement.platform == null)
+            {
+                onDebugLogListener("platform is not supported");
+                return;
             }
             // IsInitial is set before the platform calls, so it stays true even if one of them
             // throws.

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text.RegularExpressions;
 using System.Linq;
+using System.Reflection;
 using Alvezo.Advertisements;
 using SDK = com.alvezo.SDK.Alvezo;
 using UnityEngine;
@@ -215,6 +216,10 @@ namespace Tests
                 FailInit("appId is null");
                 File.WriteAllText(assetFile, Regex.Replace(asset, "appKeyAndroid:.*", "appKeyAndroid: "));
                 FailInit("appKey is null");
+                // A player runs on one platform only: drop the Android backend an earlier test made.
+                typeof(Advertisement).GetField("platform", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+                Application.platform = RuntimePlatform.IPhonePlayer;
+                FailInit("platform is not supported");
             }
             finally
             {
