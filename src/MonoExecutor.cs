@@ -15,7 +15,7 @@ namespace Alvezo.Advertisements
         /// Filled from native callback threads and drained on the main thread, so all access goes
         /// through the lock.
         /// </summary>
-        private readonly Queue<Action<MonoExecutor>> s_Queue = new Queue<Action<MonoExecutor>>();
+        private readonly Queue<Action<MonoExecutor>> queue = new Queue<Action<MonoExecutor>>();
         private Action onPause;
         private Action onResume;
 
@@ -30,10 +30,9 @@ namespace Alvezo.Advertisements
 
         public void Post(Action<MonoExecutor> action)
         {
-            var queue = this.s_Queue;
-            lock (queue)
+            lock (this.queue)
             {
-                this.s_Queue.Enqueue(action);
+                this.queue.Enqueue(action);
             }
         }
 
@@ -43,25 +42,23 @@ namespace Alvezo.Advertisements
         /// </summary>
         private void Update()
         {
-            var queue = this.s_Queue;
-            lock (queue)
+            lock (this.queue)
             {
-                while (this.s_Queue.Count > 0)
+                while (this.queue.Count > 0)
                 {
                     // A handler that throws stops the drain for this frame; remaining items run
                     // next frame.
-                    this.s_Queue.Dequeue()(this);
+                    this.queue.Dequeue()(this);
                 }
             }
         }
 
         public void DelayOneFramePost(Action action)
         {
-            // Runs any action one frame later, whatever the coroutine's name suggests.
-            this.StartCoroutine(PlayUnFullScreenAD(action));
+            this.StartCoroutine(DelayOneFrame(action));
         }
 
-        IEnumerator PlayUnFullScreenAD(Action action)
+        IEnumerator DelayOneFrame(Action action)
         {
             yield return null;
             action();
