@@ -72,10 +72,10 @@ namespace Alvezo.Advertisements
             // check and kept for the calls after it, including after a failed one.
             if (callbackExecutor == null)
             {
-                GameObject @object = new GameObject("AlvezoSDKCallbackExecutorObject");
-                @object.hideFlags = HideFlags.HideAndDontSave | HideFlags.HideInInspector;
+                GameObject executorObject = new GameObject("AlvezoSDKCallbackExecutorObject");
+                executorObject.hideFlags = HideFlags.HideAndDontSave | HideFlags.HideInInspector;
 
-                callbackExecutor = @object.AddComponent<MonoExecutor>();
+                callbackExecutor = executorObject.AddComponent<MonoExecutor>();
                 callbackExecutor.SetOnPauseAction(OnPause);
                 callbackExecutor.SetOnResumeAction(OnResume);
             }
